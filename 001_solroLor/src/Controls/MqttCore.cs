@@ -10,6 +10,7 @@ using uPLibrary.Networking.M2Mqtt;
 using uPLibrary.Networking.M2Mqtt.Messages;
 using solroLor;
 using zgViewLogging;
+using zgSQLite;
 
 namespace solroLor.Controls
 {
@@ -39,6 +40,7 @@ namespace solroLor.Controls
 
 		public MqttCore()
 		{
+			_instance = this;
 			new Task(() =>
 			{
 				WaiteConnect();
@@ -56,6 +58,7 @@ namespace solroLor.Controls
 			}
 			NetworkChange.NetworkAddressChanged += new NetworkAddressChangedEventHandler(NetworkChangeNetworkAddressChanged);
 			NetworkChange.NetworkAvailabilityChanged += new NetworkAvailabilityChangedEventHandler(NetworkChangeNetworkAvailabilityChanged);
+			ClientConnectionClosed(this, EventArgs.Empty);
 		}
 
 		private void NetworkChangeNetworkAddressChanged(object sender, EventArgs e)
@@ -566,8 +569,10 @@ namespace solroLor.Controls
 		/// <summary>
 		/// 上传
 		/// </summary>
+		/// <param name="m">上传地址</param>
 		public static void UpLoadFile(string e, string m)
 		{
+			new solroLor.Model.NetworkCenter().HttpUploadFile(m, new string[] { Common.DataHelper.GetAppBaseDir + e + ".bak" }, null, Encoding.UTF8);
 		}
 	}
 }

@@ -59,6 +59,10 @@ namespace solroLor.Model
 
         public string Scheme { get; set; }
         /// <summary>
+        /// 项目编码
+        /// </summary>
+        public string projectCode { get; set; }
+        /// <summary>
         /// 域名
         /// </summary>
         public string DomainName { get; set; }

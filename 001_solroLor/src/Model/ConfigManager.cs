@@ -112,7 +112,7 @@ namespace solroLor.Model
 
             DeviceInfo deviceInfo = getDeviceInfo(c.systemName);
 
-            ActivationCode activationCode = getActivationCode(deviceInfo.Number);
+            ActivationCode activationCode = getActivationCode(deviceInfo.deviceId);
 
             // Callers that kept a reference from Instance before this line still see the old
             // object.
@@ -141,7 +141,7 @@ namespace solroLor.Model
 
             response.ExecuteException(delegate (ResponseBase<ConfigData> e)
             {
-                throw _exception.ConfigException(e.message);
+                throw _exception.ConfigException(e.Message);
             });
 
             return result;
@@ -164,7 +164,7 @@ namespace solroLor.Model
 
             response.ExecuteException(delegate (ResponseBase<DeviceInfo> e)
             {
-                throw _exception.DeviceException(e.message);
+                throw _exception.DeviceException(e.Message);
             });
 
             return deviceInfo;
@@ -187,7 +187,7 @@ namespace solroLor.Model
 
             response.ExecuteException(delegate (ResponseBase<ActivationCode> e)
             {
-                throw _exception.ActivationCodeException(e.message);
+                throw _exception.ActivationCodeException(e.Message);
             });
 
             return activationCode;

@@ -9,6 +9,7 @@ namespace solroLor.Model
 	{
 		public string deviceId { get; set; }
 		public int deviceCode { get; set; }
+		public string boardId { get; set; }
 		public Info2 info2 { get; set; }
 		public class Info2
 		{

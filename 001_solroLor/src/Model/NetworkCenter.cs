@@ -323,7 +323,6 @@ namespace solroLor.Model
                             webException.Status == WebExceptionStatus.Success ||
                             webException.Status == WebExceptionStatus.SecureChannelFailure ||
                             webException.Status == WebExceptionStatus.SendFailure ||
-                            webException.Status == WebExceptionStatus.SendFailureToConnect ||
                             webException.Status == WebExceptionStatus.ServerProtocolViolation ||
                             webException.Status == WebExceptionStatus.Timeout ||
                             webException.Status == WebExceptionStatus.TrustFailure)

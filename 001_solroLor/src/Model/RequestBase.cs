@@ -35,6 +35,16 @@ namespace solroLor.Model
         public string Method { get; set; }
 
         /// <summary>
+        /// 终端信息，发送前由NetworkCenter填写
+        /// </summary>
+        public SystemInfo systemInfo { get; set; } = new SystemInfo();
+
+        /// <summary>
+        /// 签名后的请求地址
+        /// </summary>
+        public string GetHost() => CreateURL();
+
+        /// <summary>
         /// 无参数的构造方法
         /// </summary>
         public RequestBase() { }
@@ -116,5 +126,11 @@ namespace solroLor.Model
         /// </summary>
         /// <returns></returns>
         public string ToJson() { return this.ToString(); }
+    }
+
+    public class SystemInfo
+    {
+        public string networkIp { get; set; }
+        public string deviceCode { get; set; }
     }
 }

@@ -26,6 +26,16 @@ namespace solroLor.Model
         public string Status { get; set; }
 
         /// <summary>
+        /// 是否成功
+        /// </summary>
+        public bool isSucceed { get; set; }
+
+        /// <summary>
+        /// 提示信息
+        /// </summary>
+        public string tips { get; set; }
+
+        /// <summary>
         /// 转化成Json对象方法，已废弃
         /// </summary>
         /// <param name="item"></param>

@@ -1,0 +1,12 @@
+namespace solroLor.Files
+{
+    /// <summary>
+    /// 下载结果
+    /// </summary>
+    public enum EDownLoadState
+    {
+        DownLoadFileSuccess,
+        DownLoadFileFailed,
+        DownLoadFileCanceled
+    }
+}

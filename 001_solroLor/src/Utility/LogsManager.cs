@@ -1,0 +1,15 @@
+using System;
+using solroLor.Utilities;
+
+namespace solroLor.Utility
+{
+    public class LogsManager
+    {
+        public static LogsManager Instance { get; } = new LogsManager();
+
+        public void WriteExpLog(Exception ex)
+        {
+            SystemLogger.PrintDebugString(ex);
+        }
+    }
+}
