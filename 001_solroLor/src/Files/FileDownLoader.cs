@@ -249,9 +249,10 @@ namespace solroLor.Files
                     length = httpWebResponse.ContentLength;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                // An error reply holds a pooled connection until it is closed.
+                (ex as WebException)?.Response?.Close();
             }
             return length;
         }

@@ -88,6 +88,7 @@ namespace solroLor.Model
             catch (Exception ex)
             {
                 // Any failure, including an HTTP error status, returns null.
+                (ex as WebException)?.Response?.Close();
                 return null;
             }
         }
@@ -247,6 +248,8 @@ namespace solroLor.Model
                     HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
                     StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream());
                     responseJson = streamReader.ReadToEnd();
+                    // Releases the pooled connection; an open reply blocks later requests to the host.
+                    httpResponse.Close();
                     // A body of "null" yields a null response, which is then returned to the
                     // caller.
                     response = JsonConvert.DeserializeObject<TResponse>(responseJson);
@@ -304,6 +307,8 @@ namespace solroLor.Model
                         {
                             response.tips = (++ServerIndex).ToString() + " :服务器连接失败，请稍后重试！";
                         }
+                        // The error reply holds a pooled connection until it is closed.
+                        resp.Close();
                     }
                     else
                     {

@@ -64,6 +64,7 @@ namespace solroLor.Model
             }
             catch (Exception ex)
             {
+                (ex as WebException)?.Response?.Close();
                 SystemLogger.PrintDebugString("Request " + url + ": " + ex.Message, LogLevel.Warn);
                 response.Result = new ResponseBase<T>() { Message = ex.Message };
             }
