@@ -152,6 +152,8 @@ namespace Tests
             solroLor.Model.FileManager.DownloadFile(url, dir + "/sub/f.bin");
             Assert.Equal(content, File.ReadAllText(dir + "/sub/f.bin"));
 
+            // GetLocalDb writes to d:\SampleStore3_2.db; under MONO_IOMAP=all that is d:/ in the working folder.
+            Directory.CreateDirectory("d:");
             Assert.NotNull(new NetworkCenter().GetLocalDb(url));
             Assert.Null(new NetworkCenter().GetLocalDb(server.Url + "/ads/none.bin"));
         }

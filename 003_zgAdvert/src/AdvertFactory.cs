@@ -3,6 +3,7 @@ using zgAdvert.Model;
 using zgAdvert.Properties;
 using System.Drawing;
 using zgAdvert.Network;
+using solroLor.Model;
 
 namespace zgAdvert
 {
@@ -31,14 +32,32 @@ namespace zgAdvert
         /// Getter-only static properties can be set only by a static initializer or static
         /// constructor, so callers can change these lists' contents but never replace the lists.
         /// </summary>
-        public static List<News> NewsItems { get; }
-        public static List<Poster> Posters { get; }
-        public static List<Model.ADItem> CachedAdItems { get; }
+        public static List<News> NewsItems { get; } = new List<News>();
+        public static List<Poster> Posters { get; } = new List<Poster>();
+        public static List<Model.ADItem> CachedAdItems { get; } = new List<Model.ADItem>();
         public static string AdvertLocalUrl { get; set; }
         public static Bitmap back_bg { get; set; }
         public static string htmlstr { get; set; }
 
         //singlelton
-        public static AdvertFactory Instance { get; }
+        public static AdvertFactory Instance { get; } = new AdvertFactory();
+
+        /// <summary>
+        /// Asks the server named by the setting AdvertBaseUrl for the ads, off the calling thread.
+        /// On success they are kept in ADItems, then Connected and AdsReceived are raised.
+        /// </summary>
+        public void GetAds()
+        {
+            AdvertBaseUrl = Config.AppSettings("AdvertBaseUrl");
+            RequestBase request = new RequestBase(AdvertBaseUrl, "/advert/getAds") { Method = "POST" };
+            NetworkCenter.Instance.SendRequest<RequestBase, GetAdsResponse>(request, response =>
+            {
+                if (!response.isSucceed)
+                    return;
+                ADItems = response.data;
+                Connected?.Invoke();
+                AdsReceived?.Invoke(ADItems);
+            });
+        }
     }
 }

@@ -8,11 +8,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using zgAdvert.Communication.ClientAPI;
 using zgAdvert.Files;
 using zgAdvert.Model;
 using zgLogging;
 using solroLor;
+using solroLor.Controls;
 using solroLor.Files;
 using solroLor.Utility;
 
@@ -39,19 +39,33 @@ namespace zgAdvert.Controls
         }
 
 
+        /// <summary>
+        /// Plays the ads AdvertFactory holds now, and again whenever it receives new ones.
+        /// </summary>
         public void Init()
         {
-
+            AdvertFactory.Instance.AdsReceived += updateAds;
+            InitAds();
         }
 
+        /// <summary>
+        /// Starts caching the ads of AdvertFactory and plays them from the first.
+        /// </summary>
         public void InitAds()
         {
-
+            this.items = AdvertFactory.ADItems ?? new List<ADItem>();
+            FileManager.Instance.DownLoads(this.items);
+            this.index = 0;
+            this.currntDurtion = 0;
+            if (this.items.Count > 0)
+            {
+                InitLoad(this.index);
+            }
         }
 
         void updateAds(List<ADItem> ads)
         {
-
+            this.InvokeOnUiThreadIfRequired(InitAds);
         }
 
         public void AdControlDispose()
@@ -123,7 +137,7 @@ namespace zgAdvert.Controls
                 // Interval is half of items.Count * Duration seconds, with 0 taken as 30 and the
                 // product capped at 60. For example, 3 items of 10 give 30, so a tick every 15 s.
                 // 5 items of 20 cap at 60, so a tick every 30 s.
-                int num = this.items.Count * item.Duration;
+                int num = this.items.Count * item.duration;
                 if (num == 0)
                 {
                     num = 30;

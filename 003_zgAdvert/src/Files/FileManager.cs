@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
-using zgAdvert.Communication;
 using zgAdvert.Model;
 using solroLor.Files;
 using solroLor.Utility;
@@ -41,14 +40,13 @@ namespace zgAdvert.Files
         {
         }
         /// <summary>
-        /// Sets the cancel flag here and on the shared DownLoader, then forgets in-flight URLs so a
+        /// Sets the cancel flag that the downloads poll, then forgets in-flight URLs so a
         /// later DownLoads call can queue them again.
         /// </summary>
         public void DownLoadDispose()
         {
 
             isCancel = true;
-            DownLoader.GetDownLoaderIns().IsCancel = true;
 
             lock (mute)
             {
@@ -61,10 +59,8 @@ namespace zgAdvert.Files
         }
         public void DownLoads(List<ADItem> items)
         {
-            // Both cancel flags are reset so that an earlier DownLoadDispose does not stop this
-            // batch.
+            // The cancel flag is reset so that an earlier DownLoadDispose does not stop this batch.
             isCancel = false;
-            DownLoader.GetDownLoaderIns().IsCancel = false;
 
             string rootFile = FileHelper.GetCachePath() + "/ADFile";
             if (Directory.Exists(rootFile) == false)
@@ -202,11 +198,13 @@ namespace zgAdvert.Files
             {
                 try
                 {
-                    DownLoader.GetDownLoaderIns().DownLoadFile(item.Url, filePathTemp, dt.DownloadProgress, dt.DownloadCompletely);
+                    EDownLoadState state = EDownLoadState.DownLoadFileFailed;
+                    FileDownLoader.Instance.DowLoadFile(item.Url, filePathTemp, dt.DownloadProgress, dt.IsCancel, null,
+                        s => { state = s; dt.DownloadCompletely(s); });
 
-                    // After a cancel, the temp file is not moved and no marker is written, so the
-                    // item is downloaded again on the next call.
-                    if (dt.IsCancel() == false && File.Exists(filePathTemp))
+                    // After a cancel or a failure, the temp file is not moved and no marker is
+                    // written, so the item is downloaded again on the next call.
+                    if (dt.IsCancel() == false && state == EDownLoadState.DownLoadFileSuccess && File.Exists(filePathTemp))
                     {
                         string path = (item.Type == ADType.Html || item.Type == ADType.HTMLContent) ? item.HtmlCachePath : item.CachePath;
                         // File.Move throws if the destination exists, so the old copy is deleted
