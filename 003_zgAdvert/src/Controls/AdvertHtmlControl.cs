@@ -73,6 +73,7 @@ namespace zgAdvert.Controls
             // isRun is cleared before disposing, so a tick that is already queued returns without
             // touching the browser.
             isRun = false;
+            AdvertFactory.Instance.AdsReceived -= updateAds;
             timer.Stop();
             chromiumWebBrowser1.Dispose();
         }
