@@ -78,6 +78,8 @@ namespace Tests
             Assert.False(files.IsFileExist(image));
 
             ADItem big = Item("big.png", new string('b', 20000000));
+            File.Delete(big.CachePath);
+            files.DeleteDownReportFile(big);
             files.DownLoads(new List<ADItem> { big });
             files.DownLoadDispose();
             Thread.Sleep(1500);
@@ -110,6 +112,7 @@ namespace Tests
                 Application.Run(form);
             });
             ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
             ui.Start();
             Assert.True(shown.WaitOne(20000));
             try

@@ -251,6 +251,7 @@ namespace Tests
                 Application.Run(form);
             });
             ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
             ui.Start();
             Assert.True(shown.WaitOne(20000));
             int ranOn = 0;
