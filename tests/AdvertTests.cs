@@ -95,8 +95,7 @@ namespace Tests
             BlockingCollection<string> loads = new BlockingCollection<string>();
             AdvertHtmlControl control = null;
             Form form = null;
-            ManualResetEvent shown = new ManualResetEvent(false);
-            Thread ui = new Thread(() =>
+            Thread ui = UiThread.Start(() =>
             {
                 form = new Form();
                 control = new AdvertHtmlControl();
@@ -107,14 +106,9 @@ namespace Tests
                 {
                     AdvertFactory.ADItems = ads;
                     control.Init();
-                    shown.Set();
                 };
-                Application.Run(form);
+                return form;
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
-            Assert.True(shown.WaitOne(20000));
             try
             {
                 check(control, loads);

@@ -49,19 +49,12 @@ namespace Tests
             ProgramTemplateClass program = null;
             Form form = null;
             bool finished = false;
-            ManualResetEvent shown = new ManualResetEvent(false);
-            Thread ui = new Thread(() =>
+            Thread ui = UiThread.Start(() =>
             {
                 program = (ProgramTemplateClass)Activator.CreateInstance(mainClass);
                 program.ProgramFinished += (s, e) => finished = true;
-                form = (Form)mainClass.GetMethod("getMainForm").Invoke(program, null);
-                form.Shown += (s, e) => shown.Set();
-                Application.Run(form);
+                return form = (Form)mainClass.GetMethod("getMainForm").Invoke(program, null);
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
-            Assert.True(shown.WaitOne(20000));
 
             Assert.Same(program, CommonApp.MainClass);
             Assert.IsType<MqttCore>(CommonApp.Mqtt);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using solroLor.Model;
 using Xunit;
 
@@ -30,6 +32,29 @@ namespace Tests
         public void Dispose()
         {
             server.Stop();
+        }
+    }
+
+    public static class UiThread
+    {
+        /// <summary>
+        /// Runs the form that create makes in a message loop on its own STA thread; returns once
+        /// the form is shown.
+        /// </summary>
+        public static Thread Start(Func<Form> create)
+        {
+            ManualResetEvent shown = new ManualResetEvent(false);
+            Thread ui = new Thread(() =>
+            {
+                Form form = create();
+                form.Shown += (s, e) => shown.Set();
+                Application.Run(form);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.True(shown.WaitOne(20000));
+            return ui;
         }
     }
 

@@ -242,18 +242,11 @@ namespace Tests
         {
             Form form = null;
             int uiThread = 0;
-            ManualResetEvent shown = new ManualResetEvent(false);
-            Thread ui = new Thread(() =>
+            Thread ui = UiThread.Start(() =>
             {
                 uiThread = Thread.CurrentThread.ManagedThreadId;
-                form = new Form();
-                form.Shown += (s, e) => shown.Set();
-                Application.Run(form);
+                return form = new Form();
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
-            Assert.True(shown.WaitOne(20000));
             int ranOn = 0;
             form.InvokeOnUiThreadIfRequired(() => ranOn = Thread.CurrentThread.ManagedThreadId);
             Assert.Equal(uiThread, ranOn);
