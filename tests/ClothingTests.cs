@@ -44,20 +44,23 @@ namespace Tests
             SystemLogger.PrintDebugString("ProgramOpensTheMainWindowAndFinishes");
             long start = new FileInfo(LogWriter.GetApplicationLogFilePath()).Length;
             File.WriteAllText(DataHelper.GetAppBaseDir + "Config.json", "{\"isMqtt\":1}");
+            MqttTests.UseSettings(Guid.NewGuid().ToString("N").Substring(0, 8));
             server.Ad("m1.html", "<div id=\"app\">main</div>");
             Type mainClass = typeof(FormMain).Assembly.GetType("Clothing.Program+MainClass");
             ProgramTemplateClass program = null;
             Form form = null;
             bool finished = false;
+            ManualResetEvent connected = new ManualResetEvent(false);
             Thread ui = UiThread.Start(() =>
             {
                 program = (ProgramTemplateClass)Activator.CreateInstance(mainClass);
                 program.ProgramFinished += (s, e) => finished = true;
+                ((MqttCore)CommonApp.Mqtt).Connected += () => connected.Set();
                 return form = (Form)mainClass.GetMethod("getMainForm").Invoke(program, null);
             });
 
             Assert.Same(program, CommonApp.MainClass);
-            Assert.IsType<MqttCore>(CommonApp.Mqtt);
+            MqttCore core = Assert.IsType<MqttCore>(CommonApp.Mqtt);
             Assert.Equal("服装收银 test", form.Text);
             Assert.Same(zgCommon.Properties.Resources.Icon, form.Icon);
             Assert.NotNull(zgCommon.Properties.Resources.logo);
@@ -79,7 +82,8 @@ namespace Tests
             box.Invoke((MethodInvoker)box.Close);
             WaitFor(() => finished);
             Assert.True(ui.Join(10000));
-            ((MqttCore)CommonApp.Mqtt).Dispose();
+            Assert.True(connected.WaitOne(15000));
+            core.Dispose();
             WaitFor(() => LoggedSince(start).Contains("程序退出"));
         }
     }

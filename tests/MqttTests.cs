@@ -13,8 +13,11 @@ using zgSQLite;
 namespace Tests
 {
     /// <summary>
-    /// Needs the mosquitto broker on 127.0.0.1:1883, as .ci/run starts it.
+    /// Needs the mosquitto broker on 127.0.0.1:1883, as .ci/run starts it. Each MqttCore is disposed
+    /// only once connected: a core disposed while it connects connects anyway, and two cores with
+    /// one client id take the connection from each other for ever.
     /// </summary>
+    [Collection("server")]
     public class MqttTests
     {
         private readonly BlockingCollection<string> status = new BlockingCollection<string>();
@@ -42,6 +45,23 @@ namespace Tests
             client.Publish(topic, Encoding.UTF8.GetBytes(json), MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
         }
 
+        /// <summary>
+        /// Makes the MQTT table hold one row: client pos-id, shop shop-id, broker 127.0.0.1.
+        /// </summary>
+        internal static void UseSettings(string id)
+        {
+            DBLite.GetMqtts();
+            using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + DBLite.DbPath))
+            {
+                conn.Open();
+                new SQLiteCommand("DELETE FROM MQTT", conn).ExecuteNonQuery();
+                SQLiteCommand insert = new SQLiteCommand("INSERT INTO MQTT (SERVICE_INSTANCE_ID, URL, CLIENTID, TOPIC_USER_NAME, TOPIC_PASSWORD, SUBSCRIBE_CLIENTID) VALUES ('i', '127.0.0.1', @id, 'user', 'pw', @shop)", conn);
+                insert.Parameters.AddWithValue("@id", "pos-" + id);
+                insert.Parameters.AddWithValue("@shop", "shop-" + id);
+                insert.ExecuteNonQuery();
+            }
+        }
+
         [Fact]
         public void MqttCoreConnectsAnswersStatusAndHandsOnCommands()
         {
@@ -53,17 +73,7 @@ namespace Tests
             observer.Subscribe(new[] { "App/StatusChange" }, new[] { MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
             Assert.True(subscribed.WaitOne(10000));
 
-            DBLite.GetMqtts();
-            using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + DBLite.DbPath))
-            {
-                conn.Open();
-                new SQLiteCommand("DELETE FROM MQTT", conn).ExecuteNonQuery();
-                SQLiteCommand insert = new SQLiteCommand("INSERT INTO MQTT (SERVICE_INSTANCE_ID, URL, CLIENTID, TOPIC_USER_NAME, TOPIC_PASSWORD, SUBSCRIBE_CLIENTID) VALUES ('i', '127.0.0.1', @id, 'user', 'pw', @shop)", conn);
-                insert.Parameters.AddWithValue("@id", "pos-" + id);
-                insert.Parameters.AddWithValue("@shop", "shop-" + id);
-                insert.ExecuteNonQuery();
-            }
-
+            UseSettings(id);
             MqttCore core = new MqttCore();
             int connected = 0;
             core.Connected += () => Interlocked.Increment(ref connected);
