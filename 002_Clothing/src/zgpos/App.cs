@@ -19,7 +19,6 @@ namespace zgpos
             CommonApp.ISPRODCT = isProduct;
             CommonApp.SetupPackge = setupPackage;
             CommonApp.systemTitle = program.Name;
-            CommonApp.Config = ConfigManager.Instance;
             if (ConfigManager.Instance.Mqtt == 1)
                 CommonApp.Mqtt = new MqttCore();
         }
