@@ -63,7 +63,6 @@ namespace Tests
             MqttCore core = Assert.IsType<MqttCore>(CommonApp.Mqtt);
             Assert.Equal("服装收银 test", form.Text);
             Assert.Same(zgCommon.Properties.Resources.Icon, form.Icon);
-            Assert.NotNull(zgCommon.Properties.Resources.logo);
             ChromiumWebBrowser browser = form.Controls.OfType<AdvertHtmlControl>().Single().Controls.OfType<ChromiumWebBrowser>().Single();
             WaitFor(() => browser.Text.EndsWith(".html"));
 

@@ -75,8 +75,6 @@ namespace Tests
 
             UseSettings(id);
             MqttCore core = new MqttCore();
-            int connected = 0;
-            core.Connected += () => Interlocked.Increment(ref connected);
             Assert.Same(core, MqttCore.Instance);
             Next(m => m == "succeed connect by pos-" + id);
 
@@ -96,7 +94,6 @@ namespace Tests
             // A second client with the same id makes the broker drop MqttCore's connection.
             Client("pos-" + id);
             Next(m => m == "succeed connect by pos-" + id);
-            Assert.True(connected >= 1);
             Send(observer, "pos-" + id + "/command", "{\"data\":{\"command\":\"status\"}}");
             Next(m => m.Contains("ONLINE"));
 

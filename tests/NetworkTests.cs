@@ -117,6 +117,11 @@ namespace Tests
             File.Delete(Path.Combine(server.DataDir, "uploads", "sales.bak"));
             Utils.UpLoadDatadbFile("sales", url);
             Assert.Equal("sales table", File.ReadAllText(Path.Combine(server.DataDir, "uploads", "sales.bak")));
+
+            SystemLogger.PrintDebugString("written for UpLoadLogFile");
+            Assert.Contains("\"name\":\"app.log\"", Utils.UpLoadLogFile("app.log", url));
+            Assert.Contains("written for UpLoadLogFile", File.ReadAllText(Path.Combine(server.DataDir, "uploads", "app.log")));
+            Assert.Equal("日志文件\"none.log\"不存在", Utils.UpLoadLogFile("none.log", url));
         }
 
         [Fact]
@@ -171,6 +176,10 @@ namespace Tests
             Assert.StartsWith("设备未激活：licence refused", Assert.Throws<Exception>(() => ConfigManager.LoadConfig()).Message);
             Assert.Same(before, ConfigManager.Instance);
             Assert.Equal(server.Url, ConfigManager.DeviceURL);
+            // With the licence path in the query, the request reaches the /ads/ route, which would answer with code 200.
+            server.Ad("x.json", "{\"code\":200,\"data\":{\"deviceId\":\"d-1\"}}");
+            WriteConfig(server.Url + "/config?systemName=Clothing", server.Url + "/ads/x.json?");
+            Assert.StartsWith("设备未激活：licence refused", Assert.Throws<Exception>(() => ConfigManager.LoadConfig()).Message);
 
             WriteConfig(server.Url + "/config", server.Url);
             Assert.StartsWith("读取远程配置失败", Assert.Throws<Exception>(() => ConfigManager.LoadConfig()).Message);

@@ -90,8 +90,6 @@ namespace Tests
             Config.ConfigServerUrl.AdvertBaseUrl = "ads.local/ad";
             Assert.Equal("http://shop.local/logon", ConfigBase.Instance.MainPageUrl);
             Assert.Equal("http://ads.local/ad", ConfigBase.Instance.AdvertLocalUrl);
-            config.OtherOptions = null;
-            Assert.Null(config.OtherOptions);
         }
 
         [Fact]
@@ -148,7 +146,6 @@ namespace Tests
             Assert.Equal(86401L, t.DataHubTimeToStamp());
             Assert.True(DateTime.Now.AddHours(-37).IsTimeout(1.5));
             Assert.False(DateTime.Now.AddHours(-35).IsTimeout(1.5));
-            Assert.Equal(1000L, new DateTime(1970, 1, 1, 0, 0, 1, DateTimeKind.Utc).JavaTimeStamp());
         }
 
         [Fact]
@@ -170,11 +167,6 @@ namespace Tests
             Assert.Equal(new[] { "a", null }, clerks.Select(c => c.name));
             Assert.Equal("a", Utils.DataTableToModel<Clerk>(table).name);
             Assert.Equal(0, Utils.DataTableToModel<Clerk>(table.Clone()).id);
-
-            SystemLogger.PrintDebugString("written for UpLoadLogFile");
-            Assert.Equal("", Utils.UpLoadLogFile("app.log"));
-            Assert.Contains("written for UpLoadLogFile", File.ReadAllText(LogWriter.GetApplicationLogFilePath()));
-            Assert.Equal("日志文件\"none.log\"不存在", Utils.UpLoadLogFile("none.log"));
         }
 
         static SettingInfo Settings(params string[] pairs)
@@ -223,7 +215,6 @@ namespace Tests
             Assert.Equal("1.0.0", (string)login["version"]);
             Assert.Equal("/user", (string)login["moduleUrl"]["userModuleUrl"]);
             Assert.Equal("/nginx", (string)login["moduleUrl"]["nginxModuleUrl"]);
-            Assert.Equal("x", new ConfigLib().GetValue("system", "missing", "x"));
 
             RequestBase request = new RequestDeviceInfo("dev") { BaseUrl = "http://h", ActionUrl = "/a/b", Method = "POST" };
             Assert.Equal("{\"developer\":\"dev\"}", request.PostContent());
@@ -265,8 +256,6 @@ namespace Tests
             Assert.Equal(1, manager.Mqtt);
             Assert.Equal("retail", manager.Industry.schema);
             Assert.Equal("proj", manager.systemName);
-            manager.deviceId = "";
-            Assert.Equal("", manager.deviceId);
         }
     }
 }

@@ -3,7 +3,7 @@
 //   mono Server.exe PORT DATA_DIR ACCESS_KEY SECRET_KEY
 // GET /config?systemName=&subCode=&subName=   remote config, echoed from the query
 // POST /plod/addDevice {"projectUUID":..}       registers a device and returns its number
-// POST /plod/getSerialNumber                    the licence server: it always refuses
+// any address naming getSerialNumber            the licence server: it always refuses
 // POST multipart or form fields (any path)      uploads, stored in DATA_DIR/uploads
 // POST signed JSON /api/... and /advert/getAds  checked against RequestBase's signature (same keys)
 // GET|HEAD /ads/NAME                            the files of DATA_DIR/ads, with Range support
@@ -64,8 +64,12 @@ namespace StandIn
             }) { IsBackground = true }.Start();
         }
 
+        /// <summary>
+        /// Under Mono, Close alone leaves IsListening true, so the accept loop would spin.
+        /// </summary>
         public void Stop()
         {
+            listener.Stop();
             listener.Close();
         }
 
@@ -84,17 +88,17 @@ namespace StandIn
                     request.InputStream.CopyTo(ms);
                     body = ms.ToArray();
                 }
-                if (path.StartsWith("/ads/"))
+                if (WebUtility.UrlDecode(request.RawUrl).Contains("getSerialNumber"))
+                    answer = new { code = 403, msg = "licence refused: no serial number for this device" };
+                else if (path.StartsWith("/ads/"))
                 {
                     ServeFile(context, Path.Combine(dataDir, "ads", Path.GetFileName(path)));
                     return;
                 }
-                if (path == "/config" && request.HttpMethod == "GET")
+                else if (path == "/config" && request.HttpMethod == "GET")
                     answer = Config(request);
                 else if (path == "/plod/addDevice")
                     answer = AddDevice((string)JObject.Parse(Encoding.UTF8.GetString(body))["projectUUID"]);
-                else if (path == "/plod/getSerialNumber")
-                    answer = new { code = 403, msg = "licence refused: no serial number for this device" };
                 else if (type.StartsWith("multipart/form-data"))
                     answer = Upload(type, body);
                 else if (type.StartsWith("application/x-www-form-urlencoded"))

@@ -548,6 +548,7 @@ namespace solroLor.Controls
 				else
 				{
 					fs.Close();
+					response_content = new solroLor.Model.NetworkCenter().HttpUploadFile(m, new string[] { p }, null, Encoding.UTF8);
 				}
 				return response_content;
 			}

@@ -106,7 +106,7 @@ namespace solroLor.Model
             LOG.WriteLog("device url : " + DeviceURL);
 
             // The remote systemName is sent as projectUUID when registering, and the returned
-            // Number is sent as deviceUUID for the serial. So these three calls must stay in this
+            // deviceId is sent as deviceUUID for the serial. So these three calls must stay in this
             // order.
             ConfigData c = getConfig();
 

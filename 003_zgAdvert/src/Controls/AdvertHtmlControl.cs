@@ -135,7 +135,7 @@ namespace zgAdvert.Controls
             {
                 ADItem item = this.items[index];
 
-                // Interval is half of items.Count * Duration seconds, with 0 taken as 30 and the
+                // Interval is half of items.Count * duration seconds, with 0 taken as 30 and the
                 // product capped at 60. For example, 3 items of 10 give 30, so a tick every 15 s.
                 // 5 items of 20 cap at 60, so a tick every 30 s.
                 int num = this.items.Count * item.duration;
