@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Data.SQLite;
+using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -45,16 +47,43 @@ namespace Tests
             client.Publish(topic, Encoding.UTF8.GetBytes(json), MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
         }
 
+        private MqttClient Observer(string id)
+        {
+            MqttClient observer = Client("observer-" + id);
+            ManualResetEvent subscribed = new ManualResetEvent(false);
+            observer.MqttMsgSubscribed += (s, e) => subscribed.Set();
+            observer.MqttMsgPublishReceived += (s, e) => status.Add(Encoding.UTF8.GetString(e.Message));
+            observer.Subscribe(new[] { "App/StatusChange" }, new[] { MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
+            Assert.True(subscribed.WaitOne(10000));
+            return observer;
+        }
+
         /// <summary>
-        /// Makes the MQTT table hold one row: client pos-id, shop shop-id, broker 127.0.0.1.
+        /// The client side of the open connections to the broker on this machine.
         /// </summary>
-        internal static void UseSettings(string id)
+        private static int BrokerConnections()
+        {
+            return File.ReadAllLines("/proc/net/tcp").Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Count(f => f[2].EndsWith(":075B") && f[3] == "01");
+        }
+
+        /// <summary>
+        /// Makes the MQTT table hold one row: client pos-id, shop shop-id, broker 127.0.0.1; with
+        /// deadBroker, a row for that broker comes first.
+        /// </summary>
+        internal static void UseSettings(string id, string deadBroker = null)
         {
             DBLite.GetMqtts();
             using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + DBLite.DbPath))
             {
                 conn.Open();
                 new SQLiteCommand("DELETE FROM MQTT", conn).ExecuteNonQuery();
+                if (deadBroker != null)
+                {
+                    SQLiteCommand dead = new SQLiteCommand("INSERT INTO MQTT (SERVICE_INSTANCE_ID, URL, CLIENTID) VALUES ('d', @url, 'dead')", conn);
+                    dead.Parameters.AddWithValue("@url", deadBroker);
+                    dead.ExecuteNonQuery();
+                }
                 SQLiteCommand insert = new SQLiteCommand("INSERT INTO MQTT (SERVICE_INSTANCE_ID, URL, CLIENTID, TOPIC_USER_NAME, TOPIC_PASSWORD, SUBSCRIBE_CLIENTID) VALUES ('i', '127.0.0.1', @id, 'user', 'pw', @shop)", conn);
                 insert.Parameters.AddWithValue("@id", "pos-" + id);
                 insert.Parameters.AddWithValue("@shop", "shop-" + id);
@@ -66,13 +95,7 @@ namespace Tests
         public void MqttCoreConnectsAnswersStatusAndHandsOnCommands()
         {
             string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-            MqttClient observer = Client("observer-" + id);
-            ManualResetEvent subscribed = new ManualResetEvent(false);
-            observer.MqttMsgSubscribed += (s, e) => subscribed.Set();
-            observer.MqttMsgPublishReceived += (s, e) => status.Add(Encoding.UTF8.GetString(e.Message));
-            observer.Subscribe(new[] { "App/StatusChange" }, new[] { MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE });
-            Assert.True(subscribed.WaitOne(10000));
-
+            MqttClient observer = Observer(id);
             UseSettings(id);
             MqttCore core = new MqttCore();
             Assert.Same(core, MqttCore.Instance);
@@ -100,6 +123,28 @@ namespace Tests
             core.Dispose();
             Send(observer, "shop-" + id + "/command", "{\"data\":{\"command\":\"print\"}}");
             Assert.False(received.TryTake(out raw, 2000));
+        }
+
+        [Fact]
+        public void MqttCoreTriesTheNextBrokerSkipsBadMessagesAndClosesItsConnection()
+        {
+            string id = Guid.NewGuid().ToString("N").Substring(0, 8);
+            MqttClient observer = Observer(id);
+            // Nothing listens on 127.0.0.2, so the first row's broker refuses and the second is tried.
+            UseSettings(id, "127.0.0.2");
+            MqttCore core = new MqttCore();
+            Next(m => m == "succeed connect by pos-" + id);
+
+            // A message that is not JSON is dropped on the same connection: the status request after it is answered.
+            Send(observer, "pos-" + id + "/command", "not json");
+            Send(observer, "pos-" + id + "/command", "{\"data\":{\"command\":\"status\"}}");
+            Assert.Contains("ONLINE", Next(m => true));
+
+            int open = BrokerConnections();
+            core.Dispose();
+            for (int i = 0; i < 40 && BrokerConnections() != open - 1; i++)
+                Thread.Sleep(50);
+            Assert.Equal(open - 1, BrokerConnections());
         }
     }
 }

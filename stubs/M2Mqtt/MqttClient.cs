@@ -124,6 +124,24 @@ namespace uPLibrary.Networking.M2Mqtt
             return id;
         }
 
+        /// <summary>
+        /// Sends DISCONNECT and closes the connection; ConnectionClosed is not raised for it.
+        /// </summary>
+        public void Disconnect()
+        {
+            Stream s = stream;
+            stream = null;
+            IsConnected = false;
+            try
+            {
+                Send(s, 0xE0, new byte[0]);
+            }
+            finally
+            {
+                s.Close();
+            }
+        }
+
         private void Receive(TcpClient tcp, Stream s, Timer ping)
         {
             try

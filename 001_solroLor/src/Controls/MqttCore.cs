@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
 using System.Threading;
@@ -34,6 +35,7 @@ namespace solroLor.Controls
 		private Task task;
 		private bool isDisposable = false;
 		private bool isconnected = false;
+		private readonly object networkLock = new object();
 		#endregion
 
 		public static MqttCore Instance => _instance;
@@ -65,30 +67,34 @@ namespace solroLor.Controls
 		{
 			Task.Factory.StartNew(() =>
 			{
-				if (isconnected == NetworkInterface.GetIsNetworkAvailable())
-					return;
-
-
-				if (NetworkInterface.GetIsNetworkAvailable())
+				// Address and availability events come together: one task at a time changes the client.
+				lock (networkLock)
 				{
-					try
-					{
-						Connect();
-					}
-					catch (Exception ex)
-					{
-						LogHelper.Instance.LogText(this, ex.Message);
-					}
-				}
-				else
-				{
-					if (client != null)
-						client.ConnectionClosed -= ClientConnectionClosed;
-					Disconnect();
-					client = null;
-				}
+					if (isconnected == NetworkInterface.GetIsNetworkAvailable())
+						return;
 
-				isconnected = NetworkInterface.GetIsNetworkAvailable();
+
+					if (NetworkInterface.GetIsNetworkAvailable())
+					{
+						try
+						{
+							Connect();
+						}
+						catch (Exception ex)
+						{
+							LogHelper.Instance.LogText(this, ex.Message);
+						}
+					}
+					else
+					{
+						if (client != null)
+							client.ConnectionClosed -= ClientConnectionClosed;
+						Disconnect();
+						client = null;
+					}
+
+					isconnected = NetworkInterface.GetIsNetworkAvailable();
+				}
 			});
 		}
 
@@ -146,10 +152,13 @@ namespace solroLor.Controls
 
 		public event ConnectedDelegate Connected;
 
-		private bool Connect()
+		/// <summary>
+		/// Connects with the given settings, or with the first row of the MQTT table when none are given.
+		/// </summary>
+		private bool Connect(Mqtt config = null)
 		{
 			string errormsg = "";
-			var item = Mqtt.LoadMqtt();
+			var item = config ?? Mqtt.LoadMqtt();
 
 			if (item == null || string.IsNullOrWhiteSpace(item.SERVICE_INSTANCE_ID))
 			{
@@ -169,7 +178,8 @@ namespace solroLor.Controls
 
 			try
 			{
-				if (client == null)
+				// A client that is not connected may be for another broker: these settings get their own.
+				if (client == null || !client.IsConnected)
 				{
 					client = new MqttClient(TopicUrl, 1883, false, null, null, MqttSslProtocols.None);
 					client.ConnectionClosed += ClientConnectionClosed;
@@ -198,7 +208,7 @@ namespace solroLor.Controls
 		{
 			if (this.IsConnected)
 			{
-				topics = new string[0];
+				topics = DBLite.GetMqtts().SelectMany(item => new string[] { item.CLIENTID + "/command", item.SUBSCRIBE_CLIENTID + "/command" }).ToArray();
 				if (this.IsConnected)
 				{
 					client.Publish("App/StatusChange", Encoding.Default.GetBytes("succeed connect by " + ClientId), MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE, false);
@@ -247,6 +257,16 @@ namespace solroLor.Controls
 				client.MqttMsgPublishReceived -= new MqttClient.MqttMsgPublishEventHandler(ClientMqttMsgPublishReceived);
 				client.MqttMsgSubscribed -= new MqttClient.MqttMsgSubscribedEventHandler(ClientMqttMsgSubscribed);
 				client.MqttMsgUnsubscribed -= new MqttClient.MqttMsgUnsubscribedEventHandler(ClientMqttMsgUnsubscribed);
+				try
+				{
+					// Closes the socket and the client's threads; with the network gone, sending may fail.
+					if (client.IsConnected)
+						client.Disconnect();
+				}
+				catch (Exception ex)
+				{
+					LogHelper.Instance.LogText(this, "Disconnect：" + ex.ToString());
+				}
 				client = null;
 
 				this.isconnected = false;
@@ -261,7 +281,7 @@ namespace solroLor.Controls
 				this.TopicUrl = item.URL;
 				this.Topic_user_name = item.TOPIC_USER_NAME;
 				this.Topic_password = item.TOPIC_PASSWORD;
-				Connect();
+				Connect(item);
 				if (IsConnected)
 					break;
 			}
@@ -301,9 +321,18 @@ namespace solroLor.Controls
 				return;
 
 			string message = Encoding.UTF8.GetString(e.Message);
-			MqttMessage<Dictionary<string, string>> mqttMessage = Newtonsoft.Json.JsonConvert.DeserializeObject<MqttMessage<Dictionary<string, string>>>(message);
-			LogController.GetInstance().InsertLog(LogType.Message, "mqtt", "Payload->" + mqttMessage.Payload.ToJsonString());
-			if (mqttMessage.Payload != null && mqttMessage.Payload.ContainsKey("command"))
+			MqttMessage<Dictionary<string, string>> mqttMessage;
+			try
+			{
+				mqttMessage = Newtonsoft.Json.JsonConvert.DeserializeObject<MqttMessage<Dictionary<string, string>>>(message);
+			}
+			catch (Exception ex)
+			{
+				LogHelper.Instance.LogText(this, "mqtt message: " + ex.Message);
+				return;
+			}
+			LogController.GetInstance().InsertLog(LogType.Message, "mqtt", "Payload->" + mqttMessage?.Payload.ToJsonString());
+			if (mqttMessage?.Payload != null && mqttMessage.Payload.ContainsKey("command"))
 			{
 				switch (mqttMessage.Payload["command"])
 				{
@@ -343,6 +372,8 @@ namespace solroLor.Controls
 
 			isDisposable = true;
 			task = null;
+			NetworkChange.NetworkAddressChanged -= NetworkChangeNetworkAddressChanged;
+			NetworkChange.NetworkAvailabilityChanged -= NetworkChangeNetworkAvailabilityChanged;
 
 			if (IsConnected)
 				this.Disconnect();
