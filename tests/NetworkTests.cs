@@ -149,6 +149,12 @@ namespace Tests
 
             loader.DowLoadFile(url, dir + "/c.bin", null, null, null, s => state = s, 10001);
             Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
+            // A download that throws keeps the file that was there and leaves no file open.
+            File.WriteAllText(dir + "/g.bin", "good");
+            loader.DowLoadFile(url, dir + "/g.bin", p => { throw new IOException("disk full"); }, null, "task", s => state = s);
+            Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
+            Assert.False(FileHelper.IsFileInUse(dir + "/g.bin.download"));
+            Assert.Equal("good", File.ReadAllText(dir + "/g.bin"));
             loader.DowLoadFile(server.Url + "/ads/none.bin", dir + "/d.bin", null, null, null, s => state = s);
             Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
 

@@ -35,6 +35,7 @@ namespace solroLor.Files
             HttpWebRequest httpWebRequest = null;
             Stream webresponseStream = null;
             FileStream fileStream = null;
+            bool succeeded = false;
             try
             {
                 //构建http请求
@@ -113,6 +114,7 @@ namespace solroLor.Files
                                 return;
                             }
                             statecallback(EDownLoadState.DownLoadFileSuccess);
+                            succeeded = true;
                         }
                         else
                         {
@@ -133,32 +135,32 @@ namespace solroLor.Files
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                // A read or write that threw leaves the streams open: they are closed here.
+                fileStream?.Dispose();
+                webresponseStream?.Dispose();
                 statecallback(EDownLoadState.DownLoadFileFailed);
             }
 
-            // Runs after success, failure or an exception alike; only cancellation returns before
-            // this point. An existing file at fileSavePath is replaced.
-            if (taskId != null)
+            // Runs only after a successful download, and then replaces an existing file at
+            // fileSavePath; after a failure or an exception that file is kept.
+            if (taskId != null && succeeded)
             {
-                // Up to 10 attempts. An attempt skips the move while FileHelper.IsFileInUse
-                // reports the .download file, and any error within an attempt is ignored.
+                // Up to 10 attempts, a second apart while FileHelper.IsFileInUse reports the
+                // .download file; any error within an attempt is ignored.
                 for (int i = 0; i < 10; i++)
                 {
                     try
                     {
                         FileInfo file = new FileInfo(fileSavePath + ".download");
-                        if (file != null)
+                        bool b1 = FileHelper.IsFileInUse(fileSavePath + ".download");
+                        if (!b1)
                         {
                             if (File.Exists(fileSavePath))
                             {
                                 File.Delete(fileSavePath);
                             }
-                            bool b1 = FileHelper.IsFileInUse(fileSavePath + ".download");
-                            if (!b1)
-                            {
-                                file.MoveTo(fileSavePath);
-                                break;
-                            }
+                            file.MoveTo(fileSavePath);
+                            break;
                         }
                         else
                         {
@@ -169,6 +171,11 @@ namespace solroLor.Files
                     {
                        
                     }
+                }
+                // Success was reported before the move: a file that was not moved is reported failed.
+                if (File.Exists(fileSavePath + ".download"))
+                {
+                    statecallback(EDownLoadState.DownLoadFileFailed);
                 }
             }
         }
@@ -220,11 +227,15 @@ namespace solroLor.Files
 
                     webresponseStream.Close();
                     webresponseStream.Dispose();
+                    webResponse.Close();
                 }
             }
             catch (Exception ex)
             {
-
+                // The streams of a download that threw are closed, so neither the file nor the
+                // connection stays held.
+                fileStream?.Close();
+                webresponseStream?.Close();
             }
         }
 
