@@ -47,6 +47,10 @@ namespace Tests
             NetworkCenter.Instance.SendRequest<RequestJsonStr, ResponseDict>(Request(server.Url, "/api/async"), r => { posted = r; done.Set(); });
             Assert.True(done.WaitOne(20000));
             Assert.Equal("/api/async", posted.data["path"]);
+
+            // A signature with a '+' is read back whole: two in three of them have one.
+            for (int i = 0; i < 20; i++)
+                Assert.True(NetworkCenter.Instance.SendRequest<RequestJsonStr, ResponseDict>(Request(server.Url, "/api/sale" + i)).isSucceed);
         }
 
         [Fact]
@@ -92,9 +96,11 @@ namespace Tests
             File.WriteAllText(dir + "second.txt", "second");
             NetworkCenter center = new NetworkCenter();
 
-            Assert.Contains("\"file\":\"/tmp/x.db\"", center.HttpUploadFile(server.Url + "/upload", "/tmp/x.db"));
+            File.WriteAllText(dir + "x.db", "x rows");
+            Assert.Contains("\"name\":\"x.db\"", center.HttpUploadFile(server.Url + "/upload", dir + "x.db"));
+            Assert.Equal("x rows", File.ReadAllText(Path.Combine(server.DataDir, "uploads", "x.db")));
             PublicValues.deviceInfo.boardId = "board-9";
-            Assert.Contains("\"boardid\":\"board-9\"", solroLor.Model.FileManager.UploadPost("/tmp/x.db", server.Url + "/page/index.html"));
+            Assert.Contains("\"boardid\":\"board-9\"", solroLor.Model.FileManager.UploadPost(dir + "x.db", server.Url + "/page/index.html"));
 
             // The primary (nohost.invalid) does not answer ping, so only the 23 server gets the files.
             string url = server.Url.Replace("127.0.0.1", NetworkCenter.InitializeServerIp) + "/upload";
@@ -165,7 +171,7 @@ namespace Tests
 
             // GetLocalDb writes to d:\SampleStore3_2.db; under MONO_IOMAP=all that is d:/ in the working folder.
             Directory.CreateDirectory("d:");
-            Assert.NotNull(new NetworkCenter().GetLocalDb(url));
+            Assert.Equal(Encoding.ASCII.GetBytes(content.Substring(0, 1024)), new NetworkCenter().GetLocalDb(url));
             Assert.Null(new NetworkCenter().GetLocalDb(server.Url + "/ads/none.bin"));
         }
 

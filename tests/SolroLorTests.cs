@@ -218,14 +218,30 @@ namespace Tests
 
             RequestBase request = new RequestDeviceInfo("dev") { BaseUrl = "http://h", ActionUrl = "/a/b", Method = "POST" };
             Assert.Equal("{\"developer\":\"dev\"}", request.PostContent());
-            Uri url = new Uri(request.GetHost());
+            // The timestamp is Unix time in any time zone.
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+            TimeZoneInfo.ClearCachedData();
+            Uri url;
+            try
+            {
+                url = new Uri(request.GetHost());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
             Assert.Equal("/a/b", url.AbsolutePath);
             string query = url.Query.Substring(1);
             string timestamp = query.Split('&').First(p => p.StartsWith("timestamp=")).Substring(10);
+            long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            Assert.InRange(long.Parse(timestamp), now - 60000, now + 60000);
             Assert.Contains("authKey=test-access&", query);
             string sign = query.Substring(query.IndexOf("&sign=") + 6);
             string text = "signMethod=hmacsha1&timestamp=" + timestamp + "&method=POST&baseUrl=http://h&actionUrl=/a/b";
-            Assert.Equal(Convert.ToBase64String(new HMACSHA1(Encoding.UTF8.GetBytes("test-secret")).ComputeHash(Encoding.UTF8.GetBytes(text))), sign);
+            // Escaped, so that a '+' in the signature is not read as a space.
+            Assert.Equal(Uri.EscapeDataString(Convert.ToBase64String(new HMACSHA1(Encoding.UTF8.GetBytes("test-secret")).ComputeHash(Encoding.UTF8.GetBytes(text)))), sign);
         }
 
         [Fact]

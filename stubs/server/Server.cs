@@ -165,7 +165,7 @@ namespace StandIn
             int q = rawUrl.IndexOf('?');
             if (q < 0)
                 return false;
-            Dictionary<string, string> query = Fields(rawUrl.Substring(q + 1).Split('&'), s => s);
+            Dictionary<string, string> query = Fields(rawUrl.Substring(q + 1).Split('&'), WebUtility.UrlDecode);
             JObject json = JObject.Parse(Encoding.UTF8.GetString(body));
             string text = "signMethod=hmacsha1&timestamp=" + query["timestamp"] + "&method=" + json["Method"] +
                 "&baseUrl=" + json["BaseUrl"] + "&actionUrl=" + json["ActionUrl"];

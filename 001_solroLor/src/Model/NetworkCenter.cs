@@ -83,12 +83,14 @@ namespace solroLor.Model
                         while (count>0);
                     }
                 }
-                return buffer;
+                // buffer holds only the last read: the data is what was written to the file.
+                return File.ReadAllBytes(@"d:\SampleStore3_2.db");
             }
             catch (Exception ex)
             {
-                // Any failure, including an HTTP error status, returns null.
+                // Any failure, including an HTTP error status, is logged and returns null.
                 (ex as WebException)?.Response?.Close();
+                SystemLogger.PrintDebugString("GetLocalDb " + fileUrl + ": " + ex.Message, LogLevel.Warn);
                 return null;
             }
         }
@@ -99,26 +101,12 @@ namespace solroLor.Model
         }
 
         /// <summary>
-        /// The "file" field carries the path string. Keys from nvc are applied with Set, so an nvc
-        /// key named "file" replaces the path.
+        /// The file's contents go in the "file" part, with the nvc fields beside it; the text is
+        /// written and the reply read in encoding. Any failure gives "response error".
         /// </summary>
         public string HttpUploadFile(string url, string filePath, NameValueCollection nvc, Encoding encoding)
         {
-            var webClient = new WebClient();
-            NameValueCollection reqparm = new NameValueCollection();
-            reqparm.Add("file", filePath);
-            if (nvc != null)
-            {
-                foreach (string name in nvc.Keys)
-                {
-                    reqparm.Set(name, nvc[name]);
-                }
-            }
-            byte[] responseArray = webClient.UploadValues(url, reqparm);
-            // The reply is decoded with _responseEncoding_ when set, otherwise UTF-8.
-            return _responseEncoding_ == null
-                                ? Encoding.UTF8.GetString(responseArray)
-                                : _responseEncoding_.GetString(responseArray);
+            return HttpUploadFilebase(url, new string[] { filePath }, nvc, encoding);
         }
 
         internal void AddLoginActionLog()

@@ -80,15 +80,16 @@ namespace solroLor.Model
         /// <returns></returns>
         public string CreateURL()
         {
-            // Whole milliseconds, formatted with no decimals, from 1970-01-01 local midnight
-            // (converted to UTC) to now. The same string goes into both the query and the
+            // Whole milliseconds, formatted with no decimals, from 1970-01-01 UTC midnight to now
+            // (Unix time, in any time zone). The same string goes into both the query and the
             // signature.
-            string Timestamp = $"{(DateTime.UtcNow - TimeZoneInfo.ConvertTime(DateTime.Parse("1970-01-01"), TimeZoneInfo.Local, TimeZoneInfo.Utc)).TotalMilliseconds:0}";
+            string Timestamp = $"{(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds:0}";
             // BaseUrl and ActionUrl are joined with no separator, so one of them must supply the
-            // slash. Method is signed but not sent, so set it before calling.
+            // slash. Method is signed but not sent, so set it before calling. The signature is
+            // escaped, since a '+' in it would be read as a space.
             return BaseUrl + ActionUrl + "?signMethod=hmacsha1&timestamp=" +
                 Timestamp + "&authKey=" + NewCloudClient.serverAccessKey + "&sign=" +
-                CreateSign(Method, ActionUrl, BaseUrl, Timestamp, NewCloudClient.serverSecretKey);
+                Uri.EscapeDataString(CreateSign(Method, ActionUrl, BaseUrl, Timestamp, NewCloudClient.serverSecretKey));
         }
 
         /// <summary>
@@ -108,10 +109,12 @@ namespace solroLor.Model
             // A null serverSecretKey makes GetBytes throw.
             byte[] b1 = Encoding.UTF8.GetBytes(serverSecretKey);
             byte[] b2 = Encoding.UTF8.GetBytes(sign);
-            HMACSHA1 hmacsha1 = new HMACSHA1(b1);
-            byte[] yyy = hmacsha1.ComputeHash(b2);
-            // The 20-byte SHA-1 digest always encodes to 28 Base64 characters ending in '='.
-            return Convert.ToBase64String(yyy);
+            using (HMACSHA1 hmacsha1 = new HMACSHA1(b1))
+            {
+                byte[] yyy = hmacsha1.ComputeHash(b2);
+                // The 20-byte SHA-1 digest always encodes to 28 Base64 characters ending in '='.
+                return Convert.ToBase64String(yyy);
+            }
 
         }
 
