@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using solroLor.Common;
 using solroLor.Controls;
@@ -168,6 +169,16 @@ namespace Tests
             Assert.Equal(content, File.ReadAllText(dir + "/e.bin"));
             solroLor.Model.FileManager.DownloadFile(url, dir + "/sub/f.bin");
             Assert.Equal(content, File.ReadAllText(dir + "/sub/f.bin"));
+            // A file that cannot be written, here a folder, is reported in a message box like any failed download.
+            List<Form> open = Application.OpenForms.Cast<Form>().ToList();
+            Thread failing = new Thread(() => solroLor.Model.FileManager.DownloadFile(url, dir + "/sub"));
+            failing.Start();
+            Form box = null;
+            for (int i = 0; i < 100 && box == null; i++, Thread.Sleep(50))
+                box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !open.Contains(f) && f.GetType().Name == "MessageBoxForm");
+            Assert.NotNull(box);
+            box.BeginInvoke((MethodInvoker)box.Close);
+            Assert.True(failing.Join(10000));
 
             // GetLocalDb writes to d:\SampleStore3_2.db; under MONO_IOMAP=all that is d:/ in the working folder.
             Directory.CreateDirectory("d:");

@@ -38,6 +38,11 @@ namespace Tests
             Assert.Equal(7, back.id);
             Assert.Equal("Ann", back.name);
             Assert.Equal(2, back.role);
+            // An object the serializer rejects is an error for the caller, and the file keeps what it held.
+            Assert.Throws<InvalidOperationException>(() => XmlManager.SaveFile(new List<object> { back }, path));
+            // A file that another reader holds open loads too.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal("Ann", XmlManager.Load<Clerk>(path).name);
             Assert.Null(XmlManager.Load<Clerk>(path + ".missing").name);
             File.WriteAllText(path, "<broken");
             Assert.Equal(0, XmlManager.Load<Clerk>(path).id);

@@ -13,8 +13,9 @@ namespace solroLor.Files
         private static readonly object synObject = new object();
 
         /// <summary>
-        /// A null obj or an empty path does nothing. FileMode.Create truncates the file before
-        /// serializing starts.
+        /// A null obj or an empty path does nothing. The object is serialized before the file is
+        /// opened, so an object the serializer rejects throws to the caller and the file keeps
+        /// what it held.
         /// </summary>
         public static void SaveFile(object obj, string xmlPath)
         {
@@ -23,20 +24,16 @@ namespace solroLor.Files
                 Type t = obj.GetType();
                 lock (synObject)
                 {
+                    MemoryStream xml = new MemoryStream();
+                    using (StreamWriter stream = new StreamWriter(xml))
+                    {
+                        var serializer = new XmlSerializer(t);
+                        serializer.Serialize(stream, obj);
+                    }
                     using (FileStream fs = new FileStream(xmlPath, FileMode.Create, FileAccess.ReadWrite))
                     {
-                        using (StreamWriter stream = new StreamWriter(fs))
-                        {
-                            try
-                            {
-                                var serializer = new XmlSerializer(t);
-                                serializer.Serialize(stream, obj);
-                            }
-                            catch (Exception e)
-                            {
-
-                            }
-                        }
+                        byte[] data = xml.ToArray();
+                        fs.Write(data, 0, data.Length);
                     }
                 }
             }
@@ -52,7 +49,7 @@ namespace solroLor.Files
             {
                 lock (synObject)
                 {
-                    using (FileStream fs = new FileStream(xmlPath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                    using (FileStream fs = new FileStream(xmlPath, FileMode.Open, FileAccess.Read))
                     {
                         using (StreamReader streamReader = new StreamReader(fs))
                         {

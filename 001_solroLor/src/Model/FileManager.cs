@@ -38,13 +38,16 @@ namespace solroLor.Model
                 }
                 HttpWebRequest myrq = (HttpWebRequest)HttpWebRequest.Create(strFileUrl);
 
-                HttpWebResponse myrp = (HttpWebResponse)myrq.GetResponse();
-                SaveBinaryFile(myrp, localfile);
+                using (HttpWebResponse myrp = (HttpWebResponse)myrq.GetResponse())
+                {
+                    if (!SaveBinaryFile(myrp, localfile))
+                        throw new IOException("无法写入" + localfile);
+                }
             }
             catch
             {
-                // Any failure, including HTTP errors, shows a message box with the file name and
-                // URL instead of throwing.
+                // Any failure, including HTTP errors and a file that cannot be written, shows a
+                // message box with the file name and URL instead of throwing.
                 MessageBox.Show("下载的文件名为：" + Path.GetFileName(localfile) + "下载的路径：" + strFileUrl);
             }
         }
