@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -93,12 +94,15 @@ namespace Tests
         private static void Play(List<ADItem> ads, Action<AdvertHtmlControl, BlockingCollection<string>> check)
         {
             BlockingCollection<string> loads = new BlockingCollection<string>();
+            // The browser raises its events on a thread of its own; the control changes only on the UI thread.
+            bool offUiThread = false;
             AdvertHtmlControl control = null;
             Form form = null;
             Thread ui = UiThread.Start(() =>
             {
                 form = new Form();
                 control = new AdvertHtmlControl();
+                control.BackColorChanged += (s, e) => offUiThread |= control.InvokeRequired;
                 form.Controls.Add(control);
                 ChromiumWebBrowser browser = control.Controls.OfType<ChromiumWebBrowser>().Single();
                 browser.FrameLoadStart += (s, e) => loads.Add(browser.Text);
@@ -112,6 +116,8 @@ namespace Tests
             try
             {
                 check(control, loads);
+                Assert.Equal(Color.Transparent, control.BackColor);
+                Assert.False(offUiThread);
             }
             finally
             {

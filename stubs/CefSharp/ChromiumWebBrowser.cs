@@ -1,6 +1,6 @@
 // Stand-in for CefSharp / CefSharp.WinForms, the Chromium browser engine, which is not rebuilt here.
 // ChromiumWebBrowser shows the address it was told to load as its text, raises FrameLoadStart and
-// FrameLoadEnd for it, and runs no script.
+// FrameLoadEnd for it on a thread of its own, as the engine does, and runs no script.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -37,8 +37,11 @@ namespace CefSharp.WinForms
         {
             Text = address;
             Invalidate();
-            FrameLoadStart?.Invoke(this, new FrameLoadStartEventArgs());
-            FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs());
+            Task.Run(() =>
+            {
+                FrameLoadStart?.Invoke(this, new FrameLoadStartEventArgs());
+                FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs());
+            });
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -205,9 +206,12 @@ namespace zgAdvert.Controls
 
         private void chromiumWebBrowser1_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
         {
-       
+            // The browser raises its load events on its own thread: the controls change on the UI thread.
+            this.InvokeOnUiThreadIfRequired(() =>
+            {
                     this.chromiumWebBrowser1.Visible = true;
                     this.BackColor = Color.Transparent;
+            });
 
             // Returns "height:width:" from the computed style of the element with id "app", e.g.
             // "600px:800px:". The trailing ':' makes Split give three parts, which the Length > 2
@@ -220,28 +224,29 @@ namespace zgAdvert.Controls
                    "str" +
                                  "+':';";
 
-            // The continuation runs off the UI thread, so the resize goes through Invoke.
-            // Exceptions thrown inside the delegate come back through Invoke to the catch below.
+            // The continuation runs off the UI thread, so the resize goes through Invoke. A script
+            // that failed (no result) and exceptions thrown inside the delegate, which come back
+            // through Invoke, reach the catch below.
             this.chromiumWebBrowser1.EvaluateScriptAsync(html_Path).ContinueWith(delegate (Task<JavascriptResponse> task)
             {
-                JavascriptResponse result1 = task.Result;
-
-                var arr = ((string)result1.Result).Split(':');
-
                 try
                 {
-                   
+                    JavascriptResponse result1 = task.Result;
+
+                    var arr = ((string)result1.Result).Split(':');
+
                         this.Invoke((MethodInvoker)delegate
                         {
                             if (arr.Length > 2)
                             {
                                 if (string.IsNullOrEmpty(arr[0]) == false)
                                 {
-                                    this.chromiumWebBrowser1.Height = int.Parse( arr[0].Replace("px",""));
+                                    // Computed sizes may have decimals, e.g. "600.5px".
+                                    this.chromiumWebBrowser1.Height = (int)double.Parse(arr[0].Replace("px", ""), CultureInfo.InvariantCulture);
                                 }
                                 if (string.IsNullOrEmpty(arr[1]) == false)
                                 {
-                                    this.chromiumWebBrowser1.Width = int.Parse(arr[1].Replace("px",""));
+                                    this.chromiumWebBrowser1.Width = (int)double.Parse(arr[1].Replace("px", ""), CultureInfo.InvariantCulture);
                                 }
                             }
 
@@ -262,7 +267,7 @@ namespace zgAdvert.Controls
         private void chromiumWebBrowser1_FrameLoadStart(object sender, FrameLoadStartEventArgs e)
         {
             // Shows the browser as soon as a load begins, before the content has finished loading.
-            this.chromiumWebBrowser1.Visible = true;
+            this.InvokeOnUiThreadIfRequired(() => this.chromiumWebBrowser1.Visible = true);
         }
 
         protected override void Dispose(bool disposing)

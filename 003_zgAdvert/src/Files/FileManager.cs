@@ -40,18 +40,13 @@ namespace zgAdvert.Files
         {
         }
         /// <summary>
-        /// Sets the cancel flag that the downloads poll, then forgets in-flight URLs so a
-        /// later DownLoads call can queue them again.
+        /// Sets the cancel flag that the downloads poll. A URL stays in flight until its thread
+        /// ends, so a later DownLoads call never starts a second thread on the same temp file.
         /// </summary>
         public void DownLoadDispose()
         {
 
             isCancel = true;
-
-            lock (mute)
-            {
-                downloadUrls.Clear();
-            }
         }
         private bool IsCancel()
         {
