@@ -8,7 +8,7 @@ namespace solroLor.Model
         /// <summary>
         /// The value of the first row with this name, or null when there is none.
         /// </summary>
-        public string xI(string name)
+        public string GetValue(string name)
         {
             var row = this.localData.AsEnumerable().FirstOrDefault(x => x["name"].ToString() == name);
             return row == null ? null : row["value"].ToString();

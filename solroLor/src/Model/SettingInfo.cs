@@ -40,68 +40,68 @@ namespace solroLor.Model
 
         public UserInfo getUserinfo()
         {
-            List<string> source2;
+            List<string> values;
             UserInfo info = new UserInfo();
-            info.username = this.xI("username");
-            info.userfullname = this.xI("userfullname");
-            info.password = this.xI("password");
-            info.email = this.xI("email");
-            info.phone = this.xI("phone");
-            info.birthday = this.xI("birthday");
-            info.sex = this.xI("sex");
-            info.hinhnen = this.xI("hinhnen");
-            info.hinhdaidien = this.xI("hinhdaidien");
-            info.trangthai = this.xI("trangthai").AsInt();
-            info.lastdesktop = this.xI("lastdesktop");
-            info.defaultdesktop = this.xI("defaultdesktop");
-            info.defaultlang = this.xI("defaultlang").AsInt();
-            info.defaulttheme = this.xI("defaulttheme").AsInt();
-            info.usertype = this.xI("usertype").AsInt();
+            info.username = this.GetValue("username");
+            info.userfullname = this.GetValue("userfullname");
+            info.password = this.GetValue("password");
+            info.email = this.GetValue("email");
+            info.phone = this.GetValue("phone");
+            info.birthday = this.GetValue("birthday");
+            info.sex = this.GetValue("sex");
+            info.hinhnen = this.GetValue("hinhnen");
+            info.hinhdaidien = this.GetValue("hinhdaidien");
+            info.trangthai = this.GetValue("trangthai").AsInt();
+            info.lastdesktop = this.GetValue("lastdesktop");
+            info.defaultdesktop = this.GetValue("defaultdesktop");
+            info.defaultlang = this.GetValue("defaultlang").AsInt();
+            info.defaulttheme = this.GetValue("defaulttheme").AsInt();
+            info.usertype = this.GetValue("usertype").AsInt();
             // Convert.ToInt32 throws FormatException on non-numeric text.
-            info.idalb = Convert.ToInt32(this.xI("idalb"));
-            info.idnn = Convert.ToInt32(this.xI("idnn"));
-            info.iddocquyen = this.xI("iddocquyen").AsInt();
+            info.idalb = Convert.ToInt32(this.GetValue("idalb"));
+            info.idnn = Convert.ToInt32(this.GetValue("idnn"));
+            info.iddocquyen = this.GetValue("iddocquyen").AsInt();
 
             // Only the first row named "nangluc" with a non-empty value is read. With none, the
             // list keeps whatever UserInfo starts with. "quyen" and "theotuoi" follow the same
             // rule.
             if ((from x in this.localData.AsEnumerable() where x["name"].ToString() == "nangluc" && x["value"].ToString() != "" select x).ToList<DataRow>().Count > 0)
             {
-                source2 = (from x in this.localData.AsEnumerable()
+                values = (from x in this.localData.AsEnumerable()
                     where x["name"].ToString() == "nangluc" && x["value"].ToString() != ""
                     select x["value"].ToString()).ToList<string>();
 
-                info.nangluc = source2[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
+                info.nangluc = values[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
             }
 
             if ((from x in this.localData.AsEnumerable() where x["name"].ToString() == "quyen" && x["value"].ToString() != "" select x).ToList<DataRow>().Count > 0)
             {
-                source2 = (from x in this.localData.AsEnumerable()
+                values = (from x in this.localData.AsEnumerable()
                     where x["name"].ToString() == "quyen" && x["value"].ToString() != ""
                     select x["value"].ToString()).ToList<string>();
 
                 // Each entry goes through Convert.ToInt32, so one non-numeric entry throws
                 // FormatException and no profile is returned.
-                info.cacquyen = source2[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>().Select<string, int>(x => Convert.ToInt32(x)).ToList<int>();
+                info.cacquyen = values[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>().Select<string, int>(x => Convert.ToInt32(x)).ToList<int>();
             }
 
             if ((from x in this.localData.AsEnumerable() where x["name"].ToString() == "theotuoi" && x["value"].ToString() != "" select x).ToList<DataRow>().Count > 0)
             {
-                source2 = (from x in this.localData.AsEnumerable()
+                values = (from x in this.localData.AsEnumerable()
                     where x["name"].ToString() == "theotuoi" && x["value"].ToString() != ""
                     select x["value"].ToString()).ToList<string>();
 
-                source2 = source2[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
+                values = values[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
 
                 // Needs at least three non-empty comma entries, or indexing throws
                 // ArgumentOutOfRangeException. Entries past the third are ignored, and empty ones
                 // are dropped first, so "a,,b,c,d" gives a, b, c.
-                info.theotuoi1 = source2[0];
-                info.theotuoi2 = source2[1];
-                info.theotuoi3 = source2[2];
+                info.theotuoi1 = values[0];
+                info.theotuoi2 = values[1];
+                info.theotuoi3 = values[2];
             }
 
-            info.MatKhauMoi = this.xI("matkhaumoi");
+            info.MatKhauMoi = this.GetValue("matkhaumoi");
             return info;
         }
     }
