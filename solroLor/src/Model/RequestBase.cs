@@ -107,13 +107,13 @@ namespace solroLor.Model
             // the same text. A null method or URL becomes empty text.
             string sign = $"signMethod=hmacsha1&timestamp={timeStamp}&method={method}&baseUrl={baseUrl}&actionUrl={actionUrl}";
             // A null serverSecretKey makes GetBytes throw.
-            byte[] b1 = Encoding.UTF8.GetBytes(serverSecretKey);
-            byte[] b2 = Encoding.UTF8.GetBytes(sign);
-            using (HMACSHA1 hmacsha1 = new HMACSHA1(b1))
+            byte[] key = Encoding.UTF8.GetBytes(serverSecretKey);
+            byte[] data = Encoding.UTF8.GetBytes(sign);
+            using (HMACSHA1 hmacsha1 = new HMACSHA1(key))
             {
-                byte[] yyy = hmacsha1.ComputeHash(b2);
+                byte[] hash = hmacsha1.ComputeHash(data);
                 // The 20-byte SHA-1 digest always encodes to 28 Base64 characters ending in '='.
-                return Convert.ToBase64String(yyy);
+                return Convert.ToBase64String(hash);
             }
 
         }
