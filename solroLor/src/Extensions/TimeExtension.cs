@@ -37,8 +37,8 @@ namespace solroLor.Extensions
         public static bool IsTimeout(this DateTime input, double days)
         {
             var dateNow = DateTime.Now;
-            var disMinites = (dateNow - input).TotalDays;
-            if (disMinites > days)
+            var elapsedDays = (dateNow - input).TotalDays;
+            if (elapsedDays > days)
             {
                 return true;
             }
