@@ -524,17 +524,17 @@ namespace solroLor.Controls
 		/// <summary>
 		/// 加密
 		/// </summary>
-		public static string Encrypt(string e)
+		public static string Encrypt(string text)
 		{
-			return Common.SecureHelper.EncryptDES(e, strCryptionKey);
+			return Common.SecureHelper.EncryptDES(text, strCryptionKey);
 		}
 
 		/// <summary>
 		/// 解密
 		/// </summary>
-		public static string Decrypt(string e)
+		public static string Decrypt(string text)
 		{
-			return Common.SecureHelper.DecryptDES(e, strCryptionKey);
+			return Common.SecureHelper.DecryptDES(text, strCryptionKey);
 		}
 
 		/// <summary>
@@ -554,32 +554,32 @@ namespace solroLor.Controls
 			return printers;
 		}
 
-		public static T DataTableToModel<T>(DataTable e) where T : new()
+		public static T DataTableToModel<T>(DataTable table) where T : new()
 		{
-			return Common.DynamicBuilder<T>.CreateBuilder(e).Count > 0 ? Common.DynamicBuilder<T>.CreateBuilder(e)[0] : (T)Activator.CreateInstance(typeof(T));
+			return Common.DynamicBuilder<T>.CreateBuilder(table).Count > 0 ? Common.DynamicBuilder<T>.CreateBuilder(table)[0] : (T)Activator.CreateInstance(typeof(T));
 		}
 
-		public static List<T> DataTableToList<T>(DataTable e) where T : new()
+		public static List<T> DataTableToList<T>(DataTable table) where T : new()
 		{
-			return Common.DynamicBuilder<T>.CreateBuilder(e);
+			return Common.DynamicBuilder<T>.CreateBuilder(table);
 		}
 
-		public static string UpLoadLogFile(string e, string m = "")
+		public static string UpLoadLogFile(string fileName, string url = "")
 		{
 			string response_content = "";
-			string p = Common.DataHelper.GetAppBaseDir + "Log/" + DateTime.Now.ToString("yyyyMMdd") + "/" + e;
-			if (!System.IO.File.Exists(p))
-				return "日志文件\"" + e + "\"不存在";
-			using (System.IO.FileStream fs = new System.IO.FileStream(p, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+			string path = Common.DataHelper.GetAppBaseDir + "Log/" + DateTime.Now.ToString("yyyyMMdd") + "/" + fileName;
+			if (!System.IO.File.Exists(path))
+				return "日志文件\"" + fileName + "\"不存在";
+			using (System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
 			{
 				if (fs.Length <= 0)
 				{
-					response_content = "日志文件\"" + e + "\"不存在";
+					response_content = "日志文件\"" + fileName + "\"不存在";
 				}
 				else
 				{
 					fs.Close();
-					response_content = new solroLor.Model.NetworkCenter().HttpUploadFile(m, new string[] { p }, null, Encoding.UTF8);
+					response_content = new solroLor.Model.NetworkCenter().HttpUploadFile(url, new string[] { path }, null, Encoding.UTF8);
 				}
 				return response_content;
 			}
@@ -588,23 +588,23 @@ namespace solroLor.Controls
 		/// <summary>
 		/// 上传datadb
 		/// </summary>
-		/// <param name="e">数据库表名</param>
-		public static void UpLoadDatadbFile(string e, string m)
+		/// <param name="tableName">数据库表名</param>
+		public static void UpLoadDatadbFile(string tableName, string url)
 		{
-			string t = Common.DataHelper.GetAppBaseDir + e + ".bak";
-			if (System.IO.File.Exists(t))
+			string path = Common.DataHelper.GetAppBaseDir + tableName + ".bak";
+			if (System.IO.File.Exists(path))
 			{
-				UpLoadFile(e, m);
+				UpLoadFile(tableName, url);
 			}
 		}
 
 		/// <summary>
 		/// 上传
 		/// </summary>
-		/// <param name="m">上传地址</param>
-		public static void UpLoadFile(string e, string m)
+		/// <param name="url">上传地址</param>
+		public static void UpLoadFile(string tableName, string url)
 		{
-			new solroLor.Model.NetworkCenter().HttpUploadFile(m, new string[] { Common.DataHelper.GetAppBaseDir + e + ".bak" }, null, Encoding.UTF8);
+			new solroLor.Model.NetworkCenter().HttpUploadFile(url, new string[] { Common.DataHelper.GetAppBaseDir + tableName + ".bak" }, null, Encoding.UTF8);
 		}
 	}
 }

@@ -64,11 +64,11 @@ namespace solroLor.Model
 
             string[] files = System.IO.Directory.GetFiles(path, "*.json");
 
-            foreach (var e in files)
+            foreach (var file in files)
             {
                 // The read sits outside the try, so a file that cannot be read stops the whole
                 // listing.
-                var content = System.IO.File.ReadAllText(e);
+                var content = System.IO.File.ReadAllText(file);
 
                 // A file that fails to parse, or holds only null, is skipped.
                 try
@@ -77,7 +77,7 @@ namespace solroLor.Model
 
                     // The file name always overrides any schema in the JSON, e.g.
                     // config/retail.json gives schema "retail", so each schema is unique.
-                    model.schema = System.IO.Path.GetFileNameWithoutExtension(e);
+                    model.schema = System.IO.Path.GetFileNameWithoutExtension(file);
                     result.Add(model);
                 }
                 catch { }
@@ -89,25 +89,25 @@ namespace solroLor.Model
         /// <summary>
         /// 获取执行行业信息
         /// </summary>
-        /// <param name="e">行业名</param>
+        /// <param name="schema">行业名</param>
         /// <returns></returns>
-        public static IndustryClass GetIndustry(string e)
+        public static IndustryClass GetIndustry(string schema)
         {
             // Every lookup re-reads all setup files.
             var list = GetIndustries();
             // Returns null when no file name matches.
-            return list.SingleOrDefault(u => u.schema == e);
+            return list.SingleOrDefault(u => u.schema == schema);
         }
 
         /// <summary>
         /// 获取执行行业信息
         /// </summary>
-        /// <param name="e">行业</param>
+        /// <param name="industry">行业</param>
         /// <returns></returns>
-        internal static IndustryClass GetIndustry(IndustryClass e)
+        internal static IndustryClass GetIndustry(IndustryClass industry)
         {
             var list = GetIndustries();
-            return list.SingleOrDefault(u => u.schema == e.schema);
+            return list.SingleOrDefault(u => u.schema == industry.schema);
         }
     }
 }

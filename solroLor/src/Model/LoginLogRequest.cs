@@ -44,30 +44,30 @@ namespace solroLor.Model
         /// <summary>
         /// 错误日志记录  本地错误
         /// </summary>
-        /// <param name="e"></param>
-        public LoginLogRequest(string e)
+        /// <param name="info"></param>
+        public LoginLogRequest(string info)
         {
             // action is still null here, so it always becomes "_error".
             action = action + "_error";
-            info = e;
+            this.info = info;
         }
 
         /// <summary>
         ///  错误日志记录 远程错误
         /// </summary>
         /// <param name="mode">模块</param>
-        /// <param name="e">返回数据集</param>
-        public LoginLogRequest(string mode, string e)
+        /// <param name="data">返回数据集</param>
+        public LoginLogRequest(string mode, string data)
         {
             action = mode;
             // The string is serialized again, so info holds a quoted, escaped JSON string literal,
             // e.g. abc becomes "abc" with quotes.
-            info = ToJson(e);
+            info = ToJson(data);
         }
 
-        public string ToJson(object e)
+        public string ToJson(object value)
         {
-            return Newtonsoft.Json.JsonConvert.SerializeObject(e);
+            return Newtonsoft.Json.JsonConvert.SerializeObject(value);
         }
 
         public string ToJson()
