@@ -216,7 +216,7 @@ namespace zgAdvert.Controls
             // Returns "height:width:" from the computed style of the element with id "app", e.g.
             // "600px:800px:". The trailing ':' makes Split give three parts, which the Length > 2
             // check requires.
-            string html_Path = "var boxId=document.getElementById(\"app\");" +
+            string script = "var boxId=document.getElementById(\"app\");" +
                 "var sty=window.getComputedStyle(boxId);" +
                 "var heightVal=sty.height;" +
                 "var widthVal=sty.width;" +
@@ -227,7 +227,7 @@ namespace zgAdvert.Controls
             // The continuation runs off the UI thread, so the resize goes through Invoke. A script
             // that failed (no result) and exceptions thrown inside the delegate, which come back
             // through Invoke, reach the catch below.
-            this.chromiumWebBrowser1.EvaluateScriptAsync(html_Path).ContinueWith(delegate (Task<JavascriptResponse> task)
+            this.chromiumWebBrowser1.EvaluateScriptAsync(script).ContinueWith(delegate (Task<JavascriptResponse> task)
             {
                 try
                 {

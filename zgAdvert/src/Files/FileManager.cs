@@ -99,7 +99,7 @@ namespace zgAdvert.Files
                     item = item,
                     filePathTemp = filePathTemp,
                     recordPath = recordPath,
-                    dt = this
+                    manager = this
 
                 };
 
@@ -187,19 +187,19 @@ namespace zgAdvert.Files
             public ADItem item;
             public string filePathTemp;
             public string recordPath;
-            public FileManager dt;
+            public FileManager manager;
 
             internal void RunDownload()
             {
                 try
                 {
                     EDownLoadState state = EDownLoadState.DownLoadFileFailed;
-                    FileDownLoader.Instance.DowLoadFile(item.Url, filePathTemp, dt.DownloadProgress, dt.IsCancel, null,
-                        s => { state = s; dt.DownloadCompletely(s); });
+                    FileDownLoader.Instance.DowLoadFile(item.Url, filePathTemp, manager.DownloadProgress, manager.IsCancel, null,
+                        s => { state = s; manager.DownloadCompletely(s); });
 
                     // After a cancel or a failure, the temp file is not moved and no marker is
                     // written, so the item is downloaded again on the next call.
-                    if (dt.IsCancel() == false && state == EDownLoadState.DownLoadFileSuccess && File.Exists(filePathTemp))
+                    if (manager.IsCancel() == false && state == EDownLoadState.DownLoadFileSuccess && File.Exists(filePathTemp))
                     {
                         string path = (item.Type == ADType.Html || item.Type == ADType.HTMLContent) ? item.HtmlCachePath : item.CachePath;
                         // File.Move throws if the destination exists, so the old copy is deleted
@@ -212,7 +212,7 @@ namespace zgAdvert.Files
 
                         // The marker is written only after the move, so IsFileExist never reports
                         // a file that is still a temp.
-                        dt.MarkFile(item);
+                        manager.MarkFile(item);
                         item.LocalPath = path;
                     }
                 }
@@ -222,9 +222,9 @@ namespace zgAdvert.Files
                 }
                 finally
                 {
-                    lock (dt.mute)
+                    lock (manager.mute)
                     {
-                        dt.downloadUrls.Remove(item.Url);
+                        manager.downloadUrls.Remove(item.Url);
                     }
                 }
             }
