@@ -59,7 +59,7 @@ namespace solroLor.Files
 
                 if (httpWebRequest != null)
                 {
-                    using (WebResponse webResponse = (WebResponse)httpWebRequest.GetResponse()) //连接失败可能会异常
+                    using (WebResponse webResponse = httpWebRequest.GetResponse()) //连接失败可能会异常
                     {
                         if (webResponse != null)
                         {
@@ -76,7 +76,7 @@ namespace solroLor.Files
                             byte[] filedata = new byte[4096];
                             int currentdownloadlength = 0;
                             int num;
-                            while ((num = webresponseStream.Read(filedata, 0, 4096)) > 0)
+                            while ((num = webresponseStream.Read(filedata, 0, filedata.Length)) > 0)
                             {
                                 fileStream.Write(filedata, 0, num);
                                 currentdownloadlength += num;
@@ -84,7 +84,7 @@ namespace solroLor.Files
                                 {
                                     // Percent of the expected length, e.g. 8192 of 32768 bytes
                                     // gives 25.0.
-                                    double progress = (double)((((double)currentdownloadlength) / FileContentLength) * 100);
+                                    double progress = (double)currentdownloadlength / FileContentLength * 100;
                                     progressCallback?.Invoke(progress);
                                 }
                                 // Checked once per block of up to 4096 bytes, after that block is
@@ -152,8 +152,7 @@ namespace solroLor.Files
                     try
                     {
                         FileInfo file = new FileInfo(fileSavePath + ".download");
-                        bool b1 = FileHelper.IsFileInUse(fileSavePath + ".download");
-                        if (!b1)
+                        if (!FileHelper.IsFileInUse(fileSavePath + ".download"))
                         {
                             if (File.Exists(fileSavePath))
                             {
@@ -200,7 +199,7 @@ namespace solroLor.Files
                 var fileContentLength = GetFileContentLength(url);
                 if (httpWebRequest != null)
                 {
-                    WebResponse webResponse = (WebResponse)httpWebRequest.GetResponse(); //连接失败可能会异常
+                    WebResponse webResponse = httpWebRequest.GetResponse(); //连接失败可能会异常
                     webresponseStream = webResponse.GetResponseStream();
 
                     fileStream =  File.Create(savePath);
@@ -214,7 +213,7 @@ namespace solroLor.Files
 
 
                         currentdownloadlength += num;
-                        double progress = (double)(((double)currentdownloadlength) / fileContentLength * 100);
+                        double progress = (double)currentdownloadlength / fileContentLength * 100;
 
 
                         Console.WriteLine("download progress : " + progress);
