@@ -144,25 +144,25 @@ namespace Tests
 
             List<double> progress = new List<double>();
             EDownLoadState state = EDownLoadState.DownLoadFileFailed;
-            loader.DowLoadFile(url, dir + "/a.bin", progress.Add, null, "task", s => state = s);
+            loader.DownLoadFile(url, dir + "/a.bin", progress.Add, null, "task", s => state = s);
             Assert.Equal(EDownLoadState.DownLoadFileSuccess, state);
             Assert.Equal(100.0, progress.Last());
             Assert.Equal(content, File.ReadAllText(dir + "/a.bin"));
             Assert.False(File.Exists(dir + "/a.bin.download"));
 
-            loader.DowLoadFile(url, dir + "/b.bin", null, () => true, null, s => state = s);
+            loader.DownLoadFile(url, dir + "/b.bin", null, () => true, null, s => state = s);
             Assert.Equal(EDownLoadState.DownLoadFileCanceled, state);
             Assert.False(File.Exists(dir + "/b.bin"));
 
-            loader.DowLoadFile(url, dir + "/c.bin", null, null, null, s => state = s, 10001);
+            loader.DownLoadFile(url, dir + "/c.bin", null, null, null, s => state = s, 10001);
             Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
             // A download that throws keeps the file that was there and leaves no file open.
             File.WriteAllText(dir + "/g.bin", "good");
-            loader.DowLoadFile(url, dir + "/g.bin", p => { throw new IOException("disk full"); }, null, "task", s => state = s);
+            loader.DownLoadFile(url, dir + "/g.bin", p => { throw new IOException("disk full"); }, null, "task", s => state = s);
             Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
             Assert.False(FileHelper.IsFileInUse(dir + "/g.bin.download"));
             Assert.Equal("good", File.ReadAllText(dir + "/g.bin"));
-            loader.DowLoadFile(server.Url + "/ads/none.bin", dir + "/d.bin", null, null, null, s => state = s);
+            loader.DownLoadFile(server.Url + "/ads/none.bin", dir + "/d.bin", null, null, null, s => state = s);
             Assert.Equal(EDownLoadState.DownLoadFileFailed, state);
 
             loader.SimpleDownLoadFile(url, dir + "/e.bin");

@@ -28,7 +28,7 @@ namespace solroLor.Files
         /// When taskId is non-null, data is written to fileSavePath + ".download" and renamed to
         /// fileSavePath at the end; with a null taskId it goes straight to fileSavePath.
         /// </summary>
-        public void DowLoadFile(string url, string fileSavePath,
+        public void DownLoadFile(string url, string fileSavePath,
             Action<double> progressCallback, Func<bool> cancelCallback,
             string taskId, Action<EDownLoadState> statecallback, long FileContentLength = 0)
         {

@@ -194,7 +194,7 @@ namespace zgAdvert.Files
                 try
                 {
                     EDownLoadState state = EDownLoadState.DownLoadFileFailed;
-                    FileDownLoader.Instance.DowLoadFile(item.Url, filePathTemp, manager.DownloadProgress, manager.IsCancel, null,
+                    FileDownLoader.Instance.DownLoadFile(item.Url, filePathTemp, manager.DownloadProgress, manager.IsCancel, null,
                         s => { state = s; manager.DownloadCompletely(s); });
 
                     // After a cancel or a failure, the temp file is not moved and no marker is
