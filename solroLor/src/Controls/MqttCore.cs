@@ -543,7 +543,6 @@ namespace solroLor.Controls
 		public static string getPrinters()
 		{
 			string printers = "";
-			System.Drawing.Printing.PrintDocument printDocument = new System.Drawing.Printing.PrintDocument();
 			System.Drawing.Printing.PrinterSettings printerSettings = new System.Drawing.Printing.PrinterSettings();
 			foreach (string s in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
 			{
@@ -556,7 +555,7 @@ namespace solroLor.Controls
 
 		public static T DataTableToModel<T>(DataTable table) where T : new()
 		{
-			return Common.DynamicBuilder<T>.CreateBuilder(table).Count > 0 ? Common.DynamicBuilder<T>.CreateBuilder(table)[0] : (T)Activator.CreateInstance(typeof(T));
+			return Common.DynamicBuilder<T>.CreateBuilder(table).Count > 0 ? Common.DynamicBuilder<T>.CreateBuilder(table)[0] : new T();
 		}
 
 		public static List<T> DataTableToList<T>(DataTable table) where T : new()
