@@ -96,8 +96,7 @@ namespace solroLor.Model
         }
         public string HttpUploadFile(string url, string filePath)
         {
-            string resp = HttpUploadFile(url, filePath, null, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
-            return resp;
+            return HttpUploadFile(url, filePath, null, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
         }
 
         /// <summary>
@@ -123,9 +122,8 @@ namespace solroLor.Model
             // reply wins unless it is "response error" and the second reply is non-empty.
             if (PingIpOrDomainName(InitializeServerIp))
             {
-                string resp = HttpUploadFilebase(url, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
-                res = resp;
-                resp = HttpUploadFilebase(url23, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
+                res = HttpUploadFilebase(url, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
+                string resp = HttpUploadFilebase(url23, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
                 if (res == "response error")
                 { 
                    if (resp.Length > 0)
@@ -140,8 +138,7 @@ namespace solroLor.Model
                 // above is returned.
                 if (_server23Connected_)
                 {
-                    string resp23 = HttpUploadFilebase(url23, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
-                    return resp23;
+                    return HttpUploadFilebase(url23, files, nvc, _requestEncoding_ != null ? _requestEncoding_ : Encoding.UTF8);
                 }
                 else
                     return "response error";
@@ -216,7 +213,6 @@ namespace solroLor.Model
                     SystemLogger.PrintDebugString("RefreshToken request url=" + postUrl);
                 }
                 string responseJson = "";
-                DateTime now = DateTime.Now;
                 StreamWriter streamWriter = null;
                 try
                 {
@@ -303,7 +299,6 @@ namespace solroLor.Model
                         // Statuses where no HTTP reply was obtained.
                         if (webException.Status == WebExceptionStatus.ConnectionClosed ||
                             webException.Status == WebExceptionStatus.KeepAliveFailure ||
-                            webException.Status == WebExceptionStatus.MessageLengthLimitExceeded ||
                             webException.Status == WebExceptionStatus.MessageLengthLimitExceeded ||
                             webException.Status == WebExceptionStatus.Pending ||
                             webException.Status == WebExceptionStatus.PipelineFailure ||
