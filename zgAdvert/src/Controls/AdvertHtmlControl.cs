@@ -150,7 +150,7 @@ namespace zgAdvert.Controls
                     num = 60;
                 }
 
-                this.timer.Interval = (double)(num * 1000) / 2.0;
+                this.timer.Interval = num * 1000 / 2.0;
                 this.timer.AutoReset = true;
 
 
@@ -193,9 +193,7 @@ namespace zgAdvert.Controls
                 }
                 // When the item's HTML is not cached, the shared ADFile/Html/index.html is loaded
                 // instead.
-                var str = FileHelper.GetCachePath() + "/ADFile/Html/index.html";
-
-                this.chromiumWebBrowser1.Load(str);
+                this.chromiumWebBrowser1.Load(FileHelper.GetCachePath() + "/ADFile/Html/index.html");
 
             }
             catch (Exception ex)
@@ -231,9 +229,7 @@ namespace zgAdvert.Controls
             {
                 try
                 {
-                    JavascriptResponse result1 = task.Result;
-
-                    var arr = ((string)result1.Result).Split(':');
+                    var arr = ((string)task.Result.Result).Split(':');
 
                         this.Invoke((MethodInvoker)delegate
                         {
