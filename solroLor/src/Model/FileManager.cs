@@ -18,10 +18,9 @@ namespace solroLor.Model
             // boardid is sent as an extra form field alongside the file field.
             parameter.Add("boardid", PublicValues.deviceInfo.boardId);
 
-            solroLor.Model.NetworkCenter obj = new NetworkCenter();
             htmlpath = htmlpath.Replace("http://", "");
             htmlpath = htmlpath.Replace("/", "\\").Split('\\')[0];
-            string responseText = obj.HttpUploadFile("http://" + htmlpath + "/Service/UploadUIItemFile", file, parameter, Encoding.UTF8);
+            string responseText = new NetworkCenter().HttpUploadFile("http://" + htmlpath + "/Service/UploadUIItemFile", file, parameter, Encoding.UTF8);
 
             return responseText;
         }
