@@ -75,11 +75,11 @@ namespace solroLor.Files
 
                             byte[] filedata = new byte[4096];
                             int currentdownloadlength = 0;
-                            int num;
-                            while ((num = webresponseStream.Read(filedata, 0, filedata.Length)) > 0)
+                            int bytesRead;
+                            while ((bytesRead = webresponseStream.Read(filedata, 0, filedata.Length)) > 0)
                             {
-                                fileStream.Write(filedata, 0, num);
-                                currentdownloadlength += num;
+                                fileStream.Write(filedata, 0, bytesRead);
+                                currentdownloadlength += bytesRead;
                                 if (progressCallback != null)
                                 {
                                     // Percent of the expected length, e.g. 8192 of 32768 bytes
@@ -206,13 +206,13 @@ namespace solroLor.Files
 
                     byte[] filedata = new byte[4096];
                     int currentdownloadlength = 0;
-                    int num;
-                    while ((num = webresponseStream.Read(filedata, 0, filedata.Length)) > 0)
+                    int bytesRead;
+                    while ((bytesRead = webresponseStream.Read(filedata, 0, filedata.Length)) > 0)
                     {
-                        fileStream.Write(filedata, 0, num);
+                        fileStream.Write(filedata, 0, bytesRead);
 
 
-                        currentdownloadlength += num;
+                        currentdownloadlength += bytesRead;
                         double progress = (double)currentdownloadlength / fileContentLength * 100;
 
 

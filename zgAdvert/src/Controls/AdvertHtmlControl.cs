@@ -139,18 +139,18 @@ namespace zgAdvert.Controls
                 // Interval is half of items.Count * duration seconds, with 0 taken as 30 and the
                 // product capped at 60. For example, 3 items of 10 give 30, so a tick every 15 s.
                 // 5 items of 20 cap at 60, so a tick every 30 s.
-                int num = this.items.Count * item.duration;
-                if (num == 0)
+                int seconds = this.items.Count * item.duration;
+                if (seconds == 0)
                 {
-                    num = 30;
+                    seconds = 30;
                 }
 
-                if (num > 60)
+                if (seconds > 60)
                 {
-                    num = 60;
+                    seconds = 60;
                 }
 
-                this.timer.Interval = num * 1000 / 2.0;
+                this.timer.Interval = seconds * 1000 / 2.0;
                 this.timer.AutoReset = true;
 
 
